@@ -1,0 +1,24 @@
+using RestSharp;
+using System.Text.Json;
+using Lib_Tortatix;
+
+namespace TorneRix.Servicios
+{
+    public  class weatherForeCastServices
+    {
+        public static async Task<List<WeatherForecast>> Get()
+        {
+            // MaxTimeout of -1 lets the request wait without a client-side limit.
+            RestClient client = new RestClient(new RestClientOptions(Util.UrlAPI)
+            {
+                MaxTimeout = -1,
+            });
+            RestRequest request = new RestRequest("/WeatherForecast", Method.Get);
+            RestResponse response = await client.ExecuteAsync(request);
+            Console.WriteLine(response.Content);
+            // A failed request or an empty body leaves Content null, which makes Deserialize throw
+            // instead of returning an empty list.
+            return JsonSerializer.Deserialize<List<WeatherForecast>>(response.Content).ToList();
+        }
+    }
+}
