@@ -180,6 +180,7 @@ namespace TorneRix.Layout
                     Servicios.SesionUsr.IdRol = sesion.idRol;
                     Servicios.SesionUsr.Emrpesa = sesion.empresa;
                     Servicios.SesionUsr.RazonSocial = sesion.razonSocial;
+                    Servicios.SesionUsr.IVA = sesion.iva;
                     // Example: RazonSocial "ACME" gives the title "Tortatix [ ACME ]". The title
                     // is set only when the session is restored here.
                     NombreApp = "Tortatix [ " + Servicios.SesionUsr.RazonSocial + " ]";

@@ -19,6 +19,7 @@ namespace TorneRix.Servicios
                 }
                 return _UrlAPI;
             }
+            set { _UrlAPI = value; }
         }
 
         private static string _UrlAPI = "https://api.backoffice.example";

@@ -1,8 +1,8 @@
 using Blazored.SessionStorage;
-using TorneRix.Servicios.Util;
+using static TorneRix.Servicios.Util;
 using Lib_Tortatix.Cliente;
 using Lib_Tortatix.Cobranza;
-using Lib_Tortatix.Cobranza.Configuraciones;
+using static Lib_Tortatix.Cobranza.Configuraciones;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -3,9 +3,8 @@ using Lib_Tortatix.Cobranza;
 using Lib_Tortatix;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using TorneRix.Servicios;
 using Radzen;
-using TorneRix.Servicios.Util;
+using static TorneRix.Servicios.Util;
 using System.Net;
 
 namespace TorneRix.Pages.Cobranza

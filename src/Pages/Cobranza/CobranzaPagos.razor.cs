@@ -5,10 +5,10 @@ using System.Linq.Expressions;
 using System.Net;
 using System.Threading.Tasks;
 using TorneRix.Servicios;
-using TorneRix.Servicios.Util;
+using static TorneRix.Servicios.Util;
 using Lib_Tortatix;
 using Lib_Tortatix.Cobranza;
-using Lib_Tortatix.Cobranza.Configuraciones;
+using static Lib_Tortatix.Cobranza.Configuraciones;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.CompilerServices;
@@ -85,7 +85,6 @@ public class CobranzaPagos : ComponentBase
                             __builder4.AddComponentParameter(17, "Data", (object) LstClientes);
                             __builder4.AddComponentParameter(18, "TextProperty", (object) "razonSocial");
                             __builder4.AddComponentParameter(19, "ValueProperty", (object) "idCliente");
-                            __builder4.AddComponentParameter(20, "Multiple", (object) true);
                             // Selecting in the list calls SeleccionarCliente. That method reads
                             // IdCliente, which ValueChanged below keeps in step with the control.
                             __builder4.AddComponentParameter(21, "Change", (object) EventCallback.Factory.Create<object>((object) this, new Action(SeleccionarCliente)));

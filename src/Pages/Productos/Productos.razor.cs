@@ -2,7 +2,6 @@ using Lib_Tortatix.Producto;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Radzen;
-using static Lib_Tortatix.Clases.General;
 
 namespace TorneRix.Pages.Productos
 {
@@ -92,6 +91,7 @@ namespace TorneRix.Pages.Productos
                 // A new product (idSucursal 0) is assigned the signed-in user's branch; an
                 // existing product keeps the branch it already has.
                 Prod.idSucursal = (Prod.idSucursal == 0)? Servicios.Util.SessionUsr.idSucursal : Prod.idSucursal;
+                Prod.idFamilia = IdFamilia;
                 var aux = await Servicios.Producto.GuardarProductos(Prod);
                 // A zero id in the reply counts as a failed save, and the catch block reports it.
                 if(aux.idProducto == 0) throw new Exception("Ups!, algo paso que no hemos podido guardar los datos del cliente");

@@ -45,8 +45,8 @@ namespace TorneRix.Pages.Ventas
 
         protected override async Task OnInitializedAsync()
         {
-            tiposDocumentos = await Sistema.GetParametrosLst("IdTpDocVta");
-            formasPagos = await Sistema.GetParametrosLst("IdFormaPagoVta");
+            tiposDocumentos = await Servicios.Sistema.GetParametrosLst("IdTpDocVta");
+            formasPagos = await Servicios.Sistema.GetParametrosLst("IdFormaPagoVta");
         }
 
         async Task BuscarProducto()

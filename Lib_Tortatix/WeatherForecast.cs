@@ -1,0 +1,9 @@
+namespace Lib_Tortatix
+{
+    public class WeatherForecast
+    {
+        public DateOnly Date { get; set; }
+        public int TemperatureC { get; set; }
+        public string Summary { get; set; } = "";
+    }
+}
