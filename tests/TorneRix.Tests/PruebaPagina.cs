@@ -1,0 +1,56 @@
+using Blazored.SessionStorage;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Radzen;
+using TorneRix.Extenciones;
+using TorneRix.Layout;
+using TorneRix.Pages.Sistema;
+
+namespace TorneRix.Tests
+{
+    /// <summary>
+    /// Renders the app's pages with the services Program.cs registers, against the API stand-in.
+    /// </summary>
+    public abstract class PruebaPagina : BunitContext
+    {
+        protected ApiFixture Api { get; }
+
+        protected PruebaPagina(ApiFixture api)
+        {
+            Api = api;
+            JSInterop.Mode = JSRuntimeMode.Loose;
+            Services.AddRadzenComponents();
+            Services.AddBlazoredSessionStorage();
+            Services.AddScoped<AuthenticationStateProvider, AutenticacionExtension>();
+            Services.RemoveAll<IAuthorizationService>();
+            Services.AddAuthorizationCore();
+            Services.AddCascadingAuthenticationState();
+        }
+
+        protected IEnumerable<NotificationMessage> Mensajes(NotificationSeverity severidad)
+            => Services.GetRequiredService<NotificationService>().Messages.Where(m => m.Severity == severidad);
+
+        protected string Uri => Services.GetRequiredService<NavigationManager>().Uri;
+
+        /// <summary>
+        /// Signs in on the sign-in page; with the session it saved, the NavMenu restores the session as after the landing.
+        /// </summary>
+        protected IRenderedComponent<NavMenu> IniciarSesion()
+        {
+            var login = Render<Login>();
+            login.Find("input[name=Correo]").Change("admin@tornerix.cl");
+            login.Find("input[name=Clave]").Change("tornerix");
+            login.Find("button").Click();
+            login.WaitForAssertion(() => Assert.EndsWith("/index", Uri));
+            string sesion = (string)JSInterop.VerifyInvoke("sessionStorage.setItem").Arguments[1]!;
+            JSInterop.Setup<string?>("sessionStorage.getItem", "sesionUsuario").SetResult(sesion);
+            Servicios.SesionUsr.IdUsuario = 0;
+            var menu = Render<NavMenu>();
+            menu.WaitForAssertion(() => Assert.Contains("Cerrar Sesion", menu.Markup));
+            return menu;
+        }
+    }
+}
