@@ -12,18 +12,14 @@ namespace TorneRix.Tests
     {
         public MaestrosTests(ApiFixture api) : base(api) { IniciarSesion(); }
 
-        static void Elegir<T>(IRenderedComponent<T> cut, string texto) where T : Microsoft.AspNetCore.Components.IComponent
-            => cut.FindAll("li").Last(li => li.TextContent.Trim() == texto).Click();
-
         [Fact]
         public void Clientes_guarda_uno_nuevo_y_lo_lista()
         {
             var cut = Render<Clientes>();
             cut.WaitForAssertion(() => Assert.Contains("Constructora Andes", cut.Markup));
-            var campos = cut.FindAll("input.rz-textbox");
-            campos[0].Change("11.222.333-9");
-            cut.FindAll("input.rz-textbox")[1].Change("Maestranza Sur Ltda.");
-            cut.FindAll("button").Single(b => b.TextContent.Contains("Guardar Cliente")).Click();
+            Escribir(cut, "input.rz-textbox", "11.222.333-9");
+            Escribir(cut, "input.rz-textbox", "Maestranza Sur Ltda.", 1);
+            Pulsar(cut, "Guardar Cliente");
 
             cut.WaitForAssertion(() => Assert.NotEmpty(Mensajes(NotificationSeverity.Success)));
             Assert.Contains("Maestranza Sur Ltda.", cut.Markup);
@@ -37,8 +33,8 @@ namespace TorneRix.Tests
             cut.WaitForAssertion(() => Assert.Contains("Ferretería El Roble", cut.Markup));
             Elegir(cut, "Ferretería El Roble SpA");
             Assert.Equal("76543210-3", cut.FindAll("input.rz-textbox")[0].GetAttribute("value"));
-            cut.FindAll("input.rz-textbox")[2].Change("Ferretería y pinturas");
-            cut.FindAll("button").Single(b => b.TextContent.Contains("Guardar Cliente")).Click();
+            Escribir(cut, "input.rz-textbox", "Ferretería y pinturas", 2);
+            Pulsar(cut, "Guardar Cliente");
 
             cut.WaitForAssertion(() => Assert.NotEmpty(Mensajes(NotificationSeverity.Success)));
             var guardado = (await Servicios.Cliente.GetAllClientes()).Single(c => c.rut == 76543210);
@@ -51,11 +47,11 @@ namespace TorneRix.Tests
             var cut = Render<Clientes>();
             cut.WaitForAssertion(() => Assert.Contains("Constructora Andes", cut.Markup));
             int antes = Api.Datos.clientes.Count;
-            cut.FindAll("input.rz-textbox")[0].Change("11.222.333-0");
-            cut.FindAll("input.rz-textbox")[1].Change("Rut Malo SpA");
-            cut.FindAll("button").Single(b => b.TextContent.Contains("Guardar Cliente")).Click();
+            Escribir(cut, "input.rz-textbox", "11.222.333-0", 0);
+            Escribir(cut, "input.rz-textbox", "Rut Malo SpA", 1);
+            Pulsar(cut, "Guardar Cliente");
 
-            Assert.Contains(Mensajes(NotificationSeverity.Warning), m => m.Detail == "El rut del cliente es incorrecto");
+            cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Warning), m => m.Detail == "El rut del cliente es incorrecto"));
             Assert.Equal(antes, Api.Datos.clientes.Count);
         }
 
@@ -71,9 +67,9 @@ namespace TorneRix.Tests
         {
             var cut = Render<Productos>();
             cut.WaitForAssertion(() => Assert.Contains("Perno hexagonal", cut.Markup));
-            cut.Find("input[name=Producto]").Change("Tuerca 1/2");
+            Escribir(cut, "input[name=Producto]", "Tuerca 1/2");
             await ElegirFamilia(cut, "Ejes");
-            cut.FindAll("button").Single(b => b.TextContent.Contains("Guardar")).Click();
+            Pulsar(cut, "Guardar");
 
             cut.WaitForAssertion(() => Assert.NotEmpty(Mensajes(NotificationSeverity.Success)));
             Assert.Contains("Tuerca 1/2", cut.Markup);
@@ -88,7 +84,7 @@ namespace TorneRix.Tests
             cut.WaitForAssertion(() => Assert.Contains("Hora de torno", cut.Markup));
             Elegir(cut, "Hora de torno");
             await ElegirFamilia(cut, "Ejes");
-            cut.FindAll("button").Single(b => b.TextContent.Contains("Guardar")).Click();
+            Pulsar(cut, "Guardar");
 
             cut.WaitForAssertion(() => Assert.NotEmpty(Mensajes(NotificationSeverity.Success)));
             Producto guardado = (await Servicios.Producto.GetAllProductos()).Single(p => p.descripcion == "Hora de torno");
@@ -99,7 +95,8 @@ namespace TorneRix.Tests
         public void Venta_busca_el_cliente_por_rut()
         {
             var cut = Render<Venta>();
-            cut.Find("input[name=RutCliente]").Change("77.654.321-7");
+            cut.WaitForAssertion(() => Assert.All(cut.FindComponents<RadzenDropDown<string>>(), d => Assert.NotNull(d.Instance.Data)));
+            Escribir(cut, "input[name=RutCliente]", "77.654.321-7");
 
             cut.WaitForAssertion(() => Assert.Contains("Constructora Andes Ltda.", cut.Markup));
             Assert.Equal("77654321-7", cut.Find("input[name=RutCliente]").GetAttribute("value"));
@@ -110,7 +107,8 @@ namespace TorneRix.Tests
         public void Venta_avisa_un_rut_invalido()
         {
             var cut = Render<Venta>();
-            cut.Find("input[name=RutCliente]").Change("77.654.321-8");
+            cut.WaitForAssertion(() => Assert.All(cut.FindComponents<RadzenDropDown<string>>(), d => Assert.NotNull(d.Instance.Data)));
+            Escribir(cut, "input[name=RutCliente]", "77.654.321-8");
 
             cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Error), m => m.Detail == "Rut del cliente esta incorrecto"));
         }

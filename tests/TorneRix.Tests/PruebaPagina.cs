@@ -33,6 +33,15 @@ namespace TorneRix.Tests
         protected IEnumerable<NotificationMessage> Mensajes(NotificationSeverity severidad)
             => Services.GetRequiredService<NotificationService>().Messages.Where(m => m.Severity == severidad);
 
+        protected static void Elegir(IRenderedComponent<IComponent> cut, string texto)
+            => cut.InvokeAsync(() => cut.FindAll("li").Last(li => li.TextContent.Trim() == texto).Click()).Wait();
+
+        protected static void Escribir(IRenderedComponent<IComponent> cut, string selector, string valor, int indice = 0)
+            => cut.InvokeAsync(() => cut.FindAll(selector)[indice].Change(valor)).Wait();
+
+        protected static void Pulsar(IRenderedComponent<IComponent> cut, string texto)
+            => cut.InvokeAsync(() => cut.FindAll("button").Single(b => b.TextContent.Contains(texto)).Click()).Wait();
+
         protected string Uri => Services.GetRequiredService<NavigationManager>().Uri;
 
         /// <summary>

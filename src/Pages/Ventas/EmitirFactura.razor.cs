@@ -197,7 +197,7 @@ namespace TorneRix.Pages.Ventas
             }
             detalles.Add(nuevoDetalle);
            
-            DetalleDte = detalles;
+            DetalleDte = detalles.ToList();
             // The selection and quantity are reset, so adding again needs a new choice; Cant = 0
             // then fails the quantity check.
             IdProducto = 0;
@@ -227,7 +227,7 @@ namespace TorneRix.Pages.Ventas
             if(detail!= null)
             {
                 detalles.Remove(detail);
-                DetalleDte = detalles;
+                DetalleDte = detalles.ToList();
             }
 
             ActualizaTotales();

@@ -207,7 +207,7 @@ namespace TorneRix.Pages.Ventas
                 l.Remove(FProducto);
             }
             l.Add(Det);
-            DetalleDte = l;
+            DetalleDte = l.ToList();
             // Clearing product and quantity after each add forces a fresh selection before the
             // next one.
             IdProducto = 0;
@@ -232,7 +232,7 @@ namespace TorneRix.Pages.Ventas
             if (FProducto != null)
             {
                 l.Remove(FProducto);
-                DetalleDte = l;
+                DetalleDte = l.ToList();
             }
             ActualizaTotales();
         }
