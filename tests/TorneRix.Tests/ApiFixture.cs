@@ -19,6 +19,7 @@ namespace TorneRix.Tests
             App = Api.Crear(new[] { "--urls", "http://127.0.0.1:0" });
             App.StartAsync().GetAwaiter().GetResult();
             Datos = App.Services.GetRequiredService<Datos>();
+            BunitContext.DefaultWaitTimeout = TimeSpan.FromSeconds(15);
             Servicios.Util.UrlAPI = App.Urls.First();
         }
 

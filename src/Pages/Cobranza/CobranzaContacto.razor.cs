@@ -130,6 +130,7 @@ namespace TorneRix.Pages.Cobranza
             // save carry that value.
             regContacto.idContactoClie = contactoCliente.idContactoClie;
             contactoCliente.contactos.Add(regContacto);
+            contactoCliente.contactos = contactoCliente.contactos.ToList();
         }
 
         async Task GuardarContacto()
@@ -149,6 +150,7 @@ namespace TorneRix.Pages.Cobranza
             if (rec != null)
             {
                 contactoCliente.contactos.Remove(rec);
+                contactoCliente.contactos = contactoCliente.contactos.ToList();
             }
         }
 
