@@ -28,8 +28,9 @@ namespace BackofficeApi
             // Every /api route but the login needs an ApiKey that the login issued.
             app.Use(async (ctx, next) =>
             {
-                if (ctx.Request.Path.StartsWithSegments("/api") && !ctx.Request.Path.StartsWithSegments("/api/Usuario/Login")
-                    && !datos.apiKeys.Contains(ctx.Request.Headers["ApiKey"].ToString()))
+                bool valida;
+                lock (datos) valida = datos.apiKeys.Contains(ctx.Request.Headers["ApiKey"].ToString());
+                if (ctx.Request.Path.StartsWithSegments("/api") && !ctx.Request.Path.StartsWithSegments("/api/Usuario/Login") && !valida)
                 {
                     ctx.Response.StatusCode = StatusCodes.Status401Unauthorized;
                     await ctx.Response.WriteAsync("Debe iniciar sesión: la ApiKey no es válida");

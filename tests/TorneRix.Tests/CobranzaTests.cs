@@ -73,13 +73,6 @@ namespace TorneRix.Tests
             cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Error), m => m.Detail == "El monto del pago debe ser mayor que 0"));
         }
 
-        async Task ElegirCliente(IRenderedComponent<CobranzaContacto> cut, string cliente)
-        {
-            var lista = cut.FindComponents<RadzenDropDown<int>>()[0];
-            await cut.InvokeAsync(() => lista.Instance.LoadData.InvokeAsync(new LoadDataArgs()));
-            Elegir(cut, cliente);
-        }
-
         void AgregarContacto(IRenderedComponent<CobranzaContacto> cut, string tipo, string contacto)
         {
             Elegir(cut, tipo);
@@ -92,7 +85,7 @@ namespace TorneRix.Tests
         {
             var cut = Render<CobranzaContacto>();
             cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<RadzenDropDown<int>>()));
-            await ElegirCliente(cut, "Constructora Andes Ltda.");
+            await ElegirConFiltro(cut, 0, "Constructora Andes Ltda.");
             Escribir(cut, "input[name=Cargo]", "Jefe de compras");
             Escribir(cut, "input[name=Nombre]", "Marta Díaz");
             AgregarContacto(cut, "Celular", "+56 9 8765 4321");
@@ -102,8 +95,8 @@ namespace TorneRix.Tests
             Pulsar(cut, "Guardar Contacto");
             cut.WaitForAssertion(() => Assert.Contains(Api.Datos.contactos, c => c.nombre == "Marta Díaz"));
 
-            await ElegirCliente(cut, "Juan Soto Muñoz");
-            await ElegirCliente(cut, "Constructora Andes Ltda.");
+            await ElegirConFiltro(cut, 0, "Juan Soto Muñoz");
+            await ElegirConFiltro(cut, 0, "Constructora Andes Ltda.");
             cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("li"), li => li.TextContent.Trim() == "Marta Díaz"));
             Elegir(cut, "Marta Díaz");
             var filas = cut.FindAll("tr.rz-data-row").Select(tr => tr.TextContent).ToList();

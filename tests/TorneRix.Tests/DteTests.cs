@@ -14,13 +14,6 @@ namespace TorneRix.Tests
 
         static string Hoy => DateTime.Now.ToString("yyyy-MM-dd");
 
-        static async Task ElegirConFiltro<T>(IRenderedComponent<T> cut, int lista, string texto) where T : class, IComponent
-        {
-            var dd = cut.FindComponents<RadzenDropDown<int>>()[lista];
-            await cut.InvokeAsync(() => dd.Instance.LoadData.InvokeAsync(new LoadDataArgs()));
-            Elegir(cut, texto);
-        }
-
         static async Task Agregar<T>(IRenderedComponent<T> cut, string producto, int cantidad) where T : class, IComponent
         {
             await ElegirConFiltro(cut, 1, producto);
@@ -28,11 +21,11 @@ namespace TorneRix.Tests
             await cut.InvokeAsync(() => cut.FindAll("button").Single(b => b.TextContent.Trim() == "add").Click());
         }
 
-        static async Task<List<Data>> Listar(int tipo, string desde, string hasta)
+        static async Task<List<Data>> Listar(int tipo)
             => (await Servicios.Facturacion.ListarDTE(new ListarDtes
             {
                 credenciales = { rutEmisor = Lib_Tortatix.Util.IdToRut(Servicios.Util.SessionUsr.empresa) },
-                codigoTipoDte = tipo, desde = desde, hasta = hasta,
+                codigoTipoDte = tipo, desde = Hoy, hasta = Hoy,
             })).data;
 
         [Fact]
@@ -51,7 +44,7 @@ namespace TorneRix.Tests
 
             Pulsar(cut, "Emitir Factura");
             cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Success), m => m.Detail.Contains("folio")));
-            var fila = (await Listar(33, Hoy, Hoy)).Last();
+            var fila = (await Listar(33)).Last();
             Assert.Equal((24202, 4598, 28800, "77654321-7"), (fila.neto, fila.iva, fila.total, fila.rutReceptor));
             var enviada = (FacturaElectronica)Api.Datos.dtes.Last().Documento;
             Assert.Equal("19", enviada.Documento.Encabezado.Totales.TasaIVA);
@@ -85,7 +78,7 @@ namespace TorneRix.Tests
             Pulsar(cut, "Emitir Guia");
             cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Success), m => m.Detail.Contains("folio")));
             string folio = Mensajes(NotificationSeverity.Success).Last().Detail.Split(' ').Last();
-            Assert.Contains(await Listar(52, Hoy, Hoy), d => d.folio.ToString() == folio && d.rutReceptor == "76543210-3");
+            Assert.Contains(await Listar(52), d => d.folio.ToString() == folio && d.rutReceptor == "76543210-3");
             var guia = (GuiaElectronica)Api.Datos.dtes.Last().Documento;
             Assert.Equal((5, "KLMN-12", "Pedro Rojas"), (guia.Documento.Encabezado.IdDoc.IndTraslado, guia.Documento.Encabezado.Transporte.Patente, guia.Documento.Encabezado.Transporte.Chofer.NombreChofer));
         }
@@ -94,7 +87,7 @@ namespace TorneRix.Tests
         {
             var f = new FacturaElectronica();
             var g = new GuiaElectronica();
-            foreach (var e in new[] { (Lib_Tortatix.SimpleFactura.FactIndividual.IdDoc)f.Documento.Encabezado.IdDoc, g.Documento.Encabezado.IdDoc })
+            foreach (var e in new Lib_Tortatix.SimpleFactura.FactIndividual.IdDoc[] { f.Documento.Encabezado.IdDoc, g.Documento.Encabezado.IdDoc })
                 (e.TipoDTE, e.FchEmis) = (tipo, fecha);
             f.Documento.Encabezado.IdEmisor = g.Documento.Encabezado.IdEmisor = Servicios.Util.SessionUsr.empresa;
             f.Documento.Encabezado.Receptor = g.Documento.Encabezado.Receptor = new() { RUTRecep = "77654321-7", RznSocRecep = receptor };

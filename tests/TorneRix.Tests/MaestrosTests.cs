@@ -55,20 +55,13 @@ namespace TorneRix.Tests
             Assert.Equal(antes, Api.Datos.clientes.Count);
         }
 
-        async Task ElegirFamilia(IRenderedComponent<Productos> cut, string familia)
-        {
-            var lista = cut.FindComponent<RadzenDropDown<int>>();
-            await cut.InvokeAsync(() => lista.Instance.LoadData.InvokeAsync(new LoadDataArgs()));
-            Elegir(cut, familia);
-        }
-
         [Fact]
         public async Task Productos_guarda_uno_nuevo_con_su_familia()
         {
             var cut = Render<Productos>();
             cut.WaitForAssertion(() => Assert.Contains("Perno hexagonal", cut.Markup));
             Escribir(cut, "input[name=Producto]", "Tuerca 1/2");
-            await ElegirFamilia(cut, "Ejes");
+            await ElegirConFiltro(cut, 0, "Ejes");
             Pulsar(cut, "Guardar");
 
             cut.WaitForAssertion(() => Assert.NotEmpty(Mensajes(NotificationSeverity.Success)));
@@ -83,7 +76,7 @@ namespace TorneRix.Tests
             var cut = Render<Productos>();
             cut.WaitForAssertion(() => Assert.Contains("Hora de torno", cut.Markup));
             Elegir(cut, "Hora de torno");
-            await ElegirFamilia(cut, "Ejes");
+            await ElegirConFiltro(cut, 0, "Ejes");
             Pulsar(cut, "Guardar");
 
             cut.WaitForAssertion(() => Assert.NotEmpty(Mensajes(NotificationSeverity.Success)));

@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Radzen;
+using Radzen.Blazor;
 using TorneRix.Extenciones;
 using TorneRix.Layout;
 using TorneRix.Pages.Sistema;
@@ -35,6 +36,16 @@ namespace TorneRix.Tests
 
         protected static void Elegir(IRenderedComponent<IComponent> cut, string texto)
             => cut.InvokeAsync(() => cut.FindAll("li").Last(li => li.TextContent.Trim() == texto).Click()).Wait();
+
+        /// <summary>
+        /// Picks an item of a drop-down that fills its list through LoadData, as opening it does.
+        /// </summary>
+        protected static async Task ElegirConFiltro(IRenderedComponent<IComponent> cut, int lista, string texto)
+        {
+            var dd = cut.FindComponents<RadzenDropDown<int>>()[lista];
+            await cut.InvokeAsync(() => dd.Instance.LoadData.InvokeAsync(new LoadDataArgs()));
+            Elegir(cut, texto);
+        }
 
         protected static void Escribir(IRenderedComponent<IComponent> cut, string selector, string valor, int indice = 0)
             => cut.InvokeAsync(() => cut.FindAll(selector)[indice].Change(valor)).Wait();
