@@ -105,5 +105,17 @@ namespace TorneRix.Tests
 
             cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Error), m => m.Detail == "Rut del cliente esta incorrecto"));
         }
+
+        [Fact]
+        public void Venta_muestra_la_linea_del_codigo_de_barra()
+        {
+            var cut = Render<Venta>();
+            cut.WaitForAssertion(() => Assert.All(cut.FindComponents<RadzenDropDown<string>>(), d => Assert.NotNull(d.Instance.Data)));
+            Escribir(cut, "input[name=CodigoBarra]", "7801234567890");
+
+            var fila = Assert.Single(cut.FindAll("tr.rz-data-row"));
+            Assert.Contains("Nompre del producto 7801234567890", fila.TextContent);
+            Assert.Contains((16 * 900).ToString("N0"), fila.TextContent);
+        }
     }
 }

@@ -62,8 +62,9 @@ namespace TorneRix.Pages.Ventas
                 precio = 900,
                 subTotal = 16 * 900,
                 undMedida = "M3" };
-            // The grid reads this list directly and shows it five rows per page.
+            // The grid gets a new list after each add, so it shows the new line; five rows per page.
             detalleVentas.Add(det);
+            detalleVentas = detalleVentas.ToList();
         }
 
 
