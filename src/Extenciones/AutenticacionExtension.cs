@@ -96,8 +96,6 @@ namespace TorneRix.Extenciones
             {
                 return await Task.FromResult(new AuthenticationState(_sinInformacion));
             }
-            // razonSocial is not copied here, so after a reload Util.SessionUsr keeps whatever
-            // value it held before.
             Util.SessionUsr.menus = sesionUsuario.menus;
             Util.SessionUsr.id = sesionUsuario.id;
             Util.SessionUsr.empresa = sesionUsuario.empresa;
@@ -107,8 +105,8 @@ namespace TorneRix.Extenciones
             Util.SessionUsr.idRol = sesionUsuario.idRol;
             Util.SessionUsr.apiKey = sesionUsuario.apiKey;
             Util.SessionUsr.idSucursal = sesionUsuario.idSucursal;
+            Util.SessionUsr.razonSocial = sesionUsuario.razonSocial;
             Util.SessionUsr.iva = sesionUsuario.iva;
-            // Unlike ActualizarEstadoAutenticacion, this principal carries no "RazonSocial" claim.
             return await Task.FromResult(new AuthenticationState(new ClaimsPrincipal(new ClaimsIdentity(new List<Claim>
                 {
                     new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name", sesionUsuario.nombre),
@@ -118,6 +116,7 @@ namespace TorneRix.Extenciones
                     new Claim("ApiKey", sesionUsuario.apiKey),
                     new Claim("IdSucursal", sesionUsuario.idSucursal.ToString()),
                     new Claim("empresa", sesionUsuario.empresa.ToString()),
+                    new Claim("RazonSocial", sesionUsuario.razonSocial),
                     new Claim("IVA", sesionUsuario.iva.ToString()),
                     new Claim("IdRol", sesionUsuario.idRol.ToString()),
                 }, "JwtAuth"))));

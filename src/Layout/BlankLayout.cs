@@ -18,7 +18,6 @@ namespace TorneRix.Layout
             __builder.CloseComponent();
             __builder.AddMarkupContent(1, "\r\n\r\n");
             __builder.AddContent(2, Body);
-            __builder.AddContent(3, ";");
         }
     }
 }

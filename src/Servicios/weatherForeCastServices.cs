@@ -16,9 +16,10 @@ namespace TorneRix.Servicios
             RestRequest request = new RestRequest("/WeatherForecast", Method.Get);
             RestResponse response = await client.ExecuteAsync(request);
             Console.WriteLine(response.Content);
-            // A failed request or an empty body leaves Content null, which makes Deserialize throw
-            // instead of returning an empty list.
-            return JsonSerializer.Deserialize<List<WeatherForecast>>(response.Content).ToList();
+            // A failed request, an error status, an empty body or a JSON null gives an empty list.
+            if (!response.IsSuccessful || string.IsNullOrEmpty(response.Content))
+                return new List<WeatherForecast>();
+            return JsonSerializer.Deserialize<List<WeatherForecast>>(response.Content)?.ToList() ?? new List<WeatherForecast>();
         }
     }
 }

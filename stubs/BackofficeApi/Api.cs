@@ -85,7 +85,8 @@ namespace BackofficeApi
                     var filas = datos.dtes.Where(d => d.IdEmisor == emisor && (filtro.codigoTipoDte == 0 || d.Fila.tipoDte == filtro.codigoTipoDte)
                             && string.CompareOrdinal(d.Fila.fechaDte, filtro.desde) >= 0 && string.CompareOrdinal(d.Fila.fechaDte, filtro.hasta) <= 0)
                         .Select(d => d.Fila).ToList();
-                    return new ResponseListaDte { message = $"{filas.Count} documentos encontrados", data = filas };
+                    // Like the tax service, a search that finds nothing answers without data.
+                    return new ResponseListaDte { message = $"{filas.Count} documentos encontrados", data = filas.Count > 0 ? filas : null };
                 }
             });
 

@@ -103,6 +103,11 @@ namespace TorneRix.Tests
             Assert.Equal(2, filas.Count);
             Assert.Contains(filas, f => f.Contains("mdiaz@andes.cl"));
             Assert.DoesNotContain(filas, f => f.Contains("2 2345 6789"));
+
+            await cut.InvokeAsync(() => cut.Find(".rz-dropdown-clear-icon").Click());
+            Assert.DoesNotContain(cut.FindAll("li"), li => li.TextContent.Trim() == "Marta Díaz");
+            Pulsar(cut, "Guardar Contacto");
+            Assert.Equal(1, Api.Datos.contactos.Single(c => c.nombre == "Marta Díaz").idCliente);
         }
     }
 }

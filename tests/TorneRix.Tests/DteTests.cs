@@ -52,11 +52,17 @@ namespace TorneRix.Tests
         }
 
         [Fact]
-        public async Task EmitirFactura_sin_lineas_es_rechazada_y_cantidad_cero_avisa()
+        public async Task EmitirFactura_sin_cliente_o_sin_lineas_es_rechazada_y_cantidad_cero_avisa()
         {
+            var sinNombre = new Lib_Tortatix.Cliente.Cliente { idCliente = 90, rut = 1, razonSocial = null };
+            lock (Api.Datos) Api.Datos.clientes.Add(sinNombre);
             var cut = Render<EmitirFactura>();
-            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<RadzenDropDown<int>>()));
-            await ElegirConFiltro(cut, 0, "Constructora Andes Ltda.");
+            try { cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<RadzenDropDown<int>>())); }
+            finally { lock (Api.Datos) Api.Datos.clientes.Remove(sinNombre); }
+            Pulsar(cut, "Emitir Factura");
+            cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Warning), m => m.Detail == "Debe Seleccionar un Cliente al cual emitir la factura"));
+            Assert.Empty(Mensajes(NotificationSeverity.Error));
+            await ElegirConFiltro(cut, 0, "Constructora Andes Ltda.", "andes");
             await Agregar(cut, "Perno hexagonal 1/2", 0);
             Assert.Contains(Mensajes(NotificationSeverity.Warning), m => m.Detail == "La Cantidad debe ser mayor que 0");
 
@@ -69,6 +75,9 @@ namespace TorneRix.Tests
         {
             var cut = Render<EmitirGuia>();
             cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<RadzenDropDown<int>>()));
+            Pulsar(cut, "Emitir Guia");
+            cut.WaitForAssertion(() => Assert.Contains(Mensajes(NotificationSeverity.Warning), m => m.Detail == "Debe Seleccionar un Cliente al cual emitir la factura"));
+            Assert.Empty(Mensajes(NotificationSeverity.Error));
             await ElegirConFiltro(cut, 0, "Ferretería El Roble SpA");
             Escribir(cut, "input[name=Patente]", "KLMN-12");
             Escribir(cut, "input[name=NombreChofer]", "Pedro Rojas");
@@ -113,6 +122,12 @@ namespace TorneRix.Tests
             cut.WaitForAssertion(() => Assert.Contains("Listado Dentro", cut.Markup));
             Assert.DoesNotContain("Listado Guia", cut.Markup);
             Assert.DoesNotContain("Listado Fuera", cut.Markup);
+
+            await cut.InvokeAsync(() => fechas[0].Instance.ValueChanged.InvokeAsync(new DateTime(2000, 1, 1)));
+            await cut.InvokeAsync(() => fechas[1].Instance.ValueChanged.InvokeAsync(new DateTime(2000, 1, 31)));
+            Pulsar(cut, "Buscar DTE");
+            cut.WaitForAssertion(() => Assert.DoesNotContain("Listado Dentro", cut.Markup));
+            Assert.Contains("Buscar DTE", cut.Markup);
         }
     }
 }

@@ -40,10 +40,10 @@ namespace TorneRix.Tests
         /// <summary>
         /// Picks an item of a drop-down that fills its list through LoadData, as opening it does.
         /// </summary>
-        protected static async Task ElegirConFiltro(IRenderedComponent<IComponent> cut, int lista, string texto)
+        protected static async Task ElegirConFiltro(IRenderedComponent<IComponent> cut, int lista, string texto, string filtro = null)
         {
             var dd = cut.FindComponents<RadzenDropDown<int>>()[lista];
-            await cut.InvokeAsync(() => dd.Instance.LoadData.InvokeAsync(new LoadDataArgs()));
+            await cut.InvokeAsync(() => dd.Instance.LoadData.InvokeAsync(new LoadDataArgs { Filter = filtro }));
             Elegir(cut, texto);
         }
 

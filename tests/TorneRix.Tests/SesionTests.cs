@@ -1,3 +1,5 @@
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.Extensions.DependencyInjection;
 using Radzen;
 using Radzen.Blazor;
 using Login = TorneRix.Pages.Sistema.Login;
@@ -39,10 +41,14 @@ namespace TorneRix.Tests
         }
 
         [Fact]
-        public void NavMenu_arma_el_menu_de_la_sesion_guardada_y_cierra_sesion()
+        public async Task NavMenu_arma_el_menu_de_la_sesion_guardada_y_cierra_sesion()
         {
             Servicios.SesionUsr.IVA = 0;
             var menu = IniciarSesion();
+            Util.SessionUsr = new();
+            var estado = await Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync();
+            Assert.Equal("Tornería Rix SpA", estado.User.FindFirst("RazonSocial")?.Value);
+            Assert.Equal("Tornería Rix SpA", Util.SessionUsr.razonSocial);
 
             Assert.Contains("Tortatix [ Tornería Rix SpA ]", menu.Markup);
             Assert.Equal(19, Servicios.SesionUsr.IVA);
@@ -64,6 +70,9 @@ namespace TorneRix.Tests
             var pronosticos = await weatherForeCastServices.Get();
 
             Assert.Equal(Api.Datos.pronosticos.Select(p => p.Summary), pronosticos.Select(p => p.Summary));
+            Util.UrlAPI = Api.App.Urls.First() + "/nada/";
+            try { Assert.Empty(await weatherForeCastServices.Get()); }
+            finally { Util.UrlAPI = Api.App.Urls.First(); }
         }
     }
 }

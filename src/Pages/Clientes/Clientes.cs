@@ -276,6 +276,7 @@ namespace TorneRix.Pages.Clientes
         {
             Clie = new();
             this.RutCliente = "";
+            this.IdCliente = 0;
         }
         /// <summary>
         /// Validates the tax ID, saves, and adds a newly created client to the list; on success the

@@ -58,8 +58,8 @@ namespace TorneRix.Pages.Cobranza
             if (!string.IsNullOrEmpty(args.Filter))
             {
                 // Matching is case-insensitive substring on razonSocial; an empty filter restores
-                // the full list. A null razonSocial would throw here.
-                filtrados = filtrados.Where(c => c.razonSocial.ToLower().Contains(args.Filter.ToLower())).ToList();
+                // the full list. A null razonSocial matches as empty.
+                filtrados = filtrados.Where(c => (c.razonSocial ?? "").ToLower().Contains(args.Filter.ToLower())).ToList();
             }
 
             ClientesFiltro = filtrados;
@@ -71,12 +71,12 @@ namespace TorneRix.Pages.Cobranza
             {
                 if (Clientes == null) return;
                 // An unmatched id, including the 0 left when the dropdown is cleared, resets the
-                // form to a blank Cliente and keeps the previous Contactos list.
+                // form to a blank Cliente and drops the previous client's contacts.
                 Clie = Clientes.FirstOrDefault(x => x.idCliente == IdCliente);
                 if (Clie == null)
                 {
                     Clie = new Cliente();
-                    
+                    Contactos = new List<ContactoCliente>(); contactoCliente = new ContactoCliente(); IdContactoClie = 0;
                     RutCliente = "";
                     return;
                 }
@@ -100,7 +100,6 @@ namespace TorneRix.Pages.Cobranza
                 if (contactoCliente == null)
                 {
                     contactoCliente = new ContactoCliente();
-                    RutCliente = "";
                     return;
                 }
                 // Resets the pending entry inputs so values typed for one person are not added to

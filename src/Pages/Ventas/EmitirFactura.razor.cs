@@ -92,7 +92,7 @@ namespace TorneRix.Pages.Ventas
             var clientes = Clientes;
             if (clientes == null) return;
             if (!string.IsNullOrEmpty(args.Filter))
-                clientes = clientes.Where(c => c.razonSocial.ToLower().Contains(args.Filter.ToLower())).ToList();
+                clientes = clientes.Where(c => (c.razonSocial ?? "").ToLower().Contains(args.Filter.ToLower())).ToList();
             ClientesFiltro = clientes;
         }
 
@@ -273,7 +273,7 @@ namespace TorneRix.Pages.Ventas
             facturacionEle.Documento.Encabezado.IdSucursal = TorneRix.Servicios.Util.SessionUsr.idSucursal;
             facturacionEle.Documento.Encabezado.IdUsuario = TorneRix.Servicios.Util.SessionUsr.id;
             //Datos del Cliente al que se le hará la factura
-            if (Clie == null)
+            if (Clie == null || Clie.idCliente == 0)
             {
                 NotificationService.Notify(new Radzen.NotificationMessage
                 {

@@ -121,7 +121,7 @@ namespace TorneRix.Pages.Ventas
             if (!string.IsNullOrEmpty(args.Filter))
             {
                 // Same substring match as for products, applied to the customer's business name.
-                Datos = Datos.Where(c => c.razonSocial.ToLower().Contains(args.Filter.ToLower())).ToList();
+                Datos = Datos.Where(c => (c.razonSocial ?? "").ToLower().Contains(args.Filter.ToLower())).ToList();
             }
             ClientesFiltro = Datos;
         }
@@ -277,9 +277,9 @@ namespace TorneRix.Pages.Ventas
             Fact.Documento!.Encabezado!.IdEmisor = TorneRix.Servicios.Util.SessionUsr.empresa;
             Fact.Documento!.Encabezado!.IdSucursal = TorneRix.Servicios.Util.SessionUsr.idSucursal;
             Fact.Documento!.Encabezado!.IdUsuario = TorneRix.Servicios.Util.SessionUsr.id;
-            // Clie is never null after selection because SeleccionarCliente replaces a missing
-            // match with an empty Cliente, so an empty customer passes this check.
-            if (Clie == null)
+            // SeleccionarCliente replaces a missing match with an empty Cliente, whose idCliente
+            // is 0, so an empty customer is refused here too.
+            if (Clie == null || Clie.idCliente == 0)
             {
                 NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Warning, Summary = "Emitir Factura", Detail = "Debe Seleccionar un Cliente al cual emitir la factura" });
                 return;

@@ -51,8 +51,7 @@ namespace TorneRix.Pages.Ventas
         /// </summary>
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            // LstDte starts as an empty list, so this branch is reached only after a search
-            // assigns null.
+            // LstDte starts as an empty list and a search never leaves it null.
             if (LstDte == null)
             {
                 builder.OpenComponent<shared.Cargando>(0);
@@ -262,9 +261,8 @@ namespace TorneRix.Pages.Ventas
             // ms (6 seconds).
             NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Info, Summary = "", Detail = lst.message, Duration = 6000 });
 
-            // If the response carries no data and this becomes null, the next render shows the
-            // loading indicator instead of the filters and grid.
-            LstDte = lst.data;
+            // A response without data empties the grid, so the filters stay usable.
+            LstDte = lst.data ?? new List<Lib_Tortatix.SimpleFactura.ListarDTE.Data>();
 
             // Cleared only after a successful await; if the call throws, the button stays busy.
             Ocupado = false;
