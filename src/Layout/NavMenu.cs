@@ -24,7 +24,7 @@ namespace TorneRix.Layout
         /// it is false.
         /// </summary>
         private bool sidebarExpanded = true;
-        private string NombreApp = $"Tortatix";
+        private string NombreApp = "Tortatix";
 
         [Inject] private NavigationManager navManager { get; set; }
         [Inject] private AuthenticationStateProvider autenticacionProvider { get; set; }
@@ -44,18 +44,18 @@ namespace TorneRix.Layout
                 __builder2.OpenComponent<RadzenHeader>(2);
                 __builder2.AddAttribute(3, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<RadzenStack>(4);
-                    __builder3.AddComponentParameter(5, "Orientation", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Orientation>(Orientation.Horizontal));
-                    __builder3.AddComponentParameter(6, "AlignItems", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<AlignItems>(AlignItems.Center));
+                    __builder3.AddComponentParameter(5, "Orientation", Orientation.Horizontal);
+                    __builder3.AddComponentParameter(6, "AlignItems", AlignItems.Center);
                     __builder3.AddComponentParameter(7, "Gap", "0");
                     __builder3.AddAttribute(8, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                         __builder4.OpenComponent<RadzenSidebarToggle>(9);
                         // Changing this field re-renders the panel menu below with a different
                         // DisplayStyle.
-                        __builder4.AddComponentParameter(10, "Click", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<EventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<EventArgs>(this, () => sidebarExpanded = !sidebarExpanded)));
+                        __builder4.AddComponentParameter(10, "Click", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<EventArgs>(this, () => sidebarExpanded = !sidebarExpanded));
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(11, "\r\n                ");
                         __builder4.OpenComponent<RadzenLabel>(12);
-                        __builder4.AddComponentParameter(13, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(NombreApp));
+                        __builder4.AddComponentParameter(13, "Text", NombreApp);
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(14, "\r\n                <div class=\"rz-ml-auto\" b-0ideg9sgf3></div>\r\n                ");
                         __builder4.OpenComponent<RadzenMenu>(15);
@@ -63,7 +63,7 @@ namespace TorneRix.Layout
                             __builder5.OpenComponent<RadzenMenuItem>(17);
                             // Shows the identity name from the authentication state, not the
                             // session's NombreCompleto.
-                            __builder5.AddComponentParameter(18, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(context.User.Identity.Name));
+                            __builder5.AddComponentParameter(18, "Text", context.User.Identity.Name);
                             __builder5.AddComponentParameter(19, "Icon", "account_circle");
                             __builder5.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
                                 __builder6.OpenComponent<RadzenMenuItem>(21);
@@ -76,7 +76,7 @@ namespace TorneRix.Layout
                                 __builder6.AddComponentParameter(27, "Text", "Cerrar Sesion");
                                 // Logs out through CerrarSesion, which clears the authentication
                                 // state and reloads the app.
-                                __builder6.AddComponentParameter(28, "Click", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<EventCallback<MenuItemEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MenuItemEventArgs>(this, CerrarSesion)));
+                                __builder6.AddComponentParameter(28, "Click", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<MenuItemEventArgs>(this, CerrarSesion));
                                 __builder6.AddComponentParameter(29, "Icon", "logout");
                                 __builder6.CloseComponent();
                             } ));
@@ -91,15 +91,15 @@ namespace TorneRix.Layout
                 __builder2.OpenComponent<RadzenSidebar>(31);
                 // Not responsive, so the sidebar stays visible on narrow screens; collapsing is
                 // left to the toggle.
-                __builder2.AddComponentParameter(32, "Responsive", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                __builder2.AddComponentParameter(32, "Responsive", false);
                 // Width follows the longest item text, which shrinks when only icons are shown.
                 __builder2.AddComponentParameter(33, "Style", "width: max-content");
                 __builder2.AddAttribute(34, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<RadzenPanelMenu>(35);
-                    __builder3.AddComponentParameter(36, "DisplayStyle", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MenuItemDisplayStyle>(sidebarExpanded ? MenuItemDisplayStyle.IconAndText : MenuItemDisplayStyle.Icon));
-                    __builder3.AddComponentParameter(37, "ShowArrow", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                    __builder3.AddComponentParameter(36, "DisplayStyle", sidebarExpanded ? MenuItemDisplayStyle.IconAndText : MenuItemDisplayStyle.Icon);
+                    __builder3.AddComponentParameter(37, "ShowArrow", false);
                     // Only one parent group can be open at a time.
-                    __builder3.AddComponentParameter(38, "Multiple", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(false));
+                    __builder3.AddComponentParameter(38, "Multiple", false);
                     __builder3.AddAttribute(39, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                         // Dashboard is always listed, whatever permissions the session holds.
                         __builder4.OpenComponent<RadzenPanelMenuItem>(40);
@@ -121,9 +121,9 @@ namespace TorneRix.Layout
                             if (subPermisos.Count == 0)
                             {
                                 __builder4.OpenComponent<RadzenPanelMenuItem>(44);
-                                __builder4.AddComponentParameter(45, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Mnu.texto));
-                                __builder4.AddComponentParameter(46, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Mnu.icono));
-                                __builder4.AddComponentParameter(47, "Path", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Mnu.urlLink));
+                                __builder4.AddComponentParameter(45, "Text", Mnu.texto);
+                                __builder4.AddComponentParameter(46, "Icon", Mnu.icono);
+                                __builder4.AddComponentParameter(47, "Path", Mnu.urlLink);
                                 __builder4.CloseComponent();
                             }
                             else
@@ -131,17 +131,17 @@ namespace TorneRix.Layout
                                 // A parent with children gets no Path; it only expands to show
                                 // them.
                                 __builder4.OpenComponent<RadzenPanelMenuItem>(48);
-                                __builder4.AddComponentParameter(49, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Mnu.texto));
-                                __builder4.AddComponentParameter(50, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Mnu.icono));
+                                __builder4.AddComponentParameter(49, "Text", Mnu.texto);
+                                __builder4.AddComponentParameter(50, "Icon", Mnu.icono);
                                 __builder4.AddAttribute(51, "ChildContent", (RenderFragment)(__builder5 =>
                                 {
                                     foreach (var x in subPermisos)
                                     {
                                         {
                                             __builder5.OpenComponent<RadzenPanelMenuItem>(52);
-                                            __builder5.AddComponentParameter(53, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(x.texto));
-                                            __builder5.AddComponentParameter(54, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(x.icono));
-                                            __builder5.AddComponentParameter(55, "Path", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(x.urlLink));
+                                            __builder5.AddComponentParameter(53, "Text", x.texto);
+                                            __builder5.AddComponentParameter(54, "Icon", x.icono);
+                                            __builder5.AddComponentParameter(55, "Path", x.urlLink);
                                             __builder5.CloseComponent();
                                         }
                                     }
