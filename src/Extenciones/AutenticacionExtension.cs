@@ -57,10 +57,10 @@ namespace TorneRix.Extenciones
                 // makes IsAuthenticated true.
                 claimsPrincipal = new ClaimsPrincipal(new ClaimsIdentity(new List<Claim>
                 {
-                    new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name", sesionUsuario.nombre),
-                    new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress", sesionUsuario.correo),
-                    new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", sesionUsuario.rol),
-                    new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier", sesionUsuario.id.ToString()),
+                    new Claim(ClaimTypes.Name, sesionUsuario.nombre),
+                    new Claim(ClaimTypes.Email, sesionUsuario.correo),
+                    new Claim(ClaimTypes.Role, sesionUsuario.rol),
+                    new Claim(ClaimTypes.NameIdentifier, sesionUsuario.id.ToString()),
                     new Claim("ApiKey", sesionUsuario.apiKey),
                     new Claim("IdSucursal", sesionUsuario.idSucursal.ToString()),
                     new Claim("empresa", sesionUsuario.empresa.ToString()),
@@ -109,10 +109,10 @@ namespace TorneRix.Extenciones
             Util.SessionUsr.iva = sesionUsuario.iva;
             return await Task.FromResult(new AuthenticationState(new ClaimsPrincipal(new ClaimsIdentity(new List<Claim>
                 {
-                    new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name", sesionUsuario.nombre),
-                    new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress", sesionUsuario.correo),
-                    new Claim("http://schemas.microsoft.com/ws/2008/06/identity/claims/role", sesionUsuario.rol),
-                    new Claim("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/nameidentifier", sesionUsuario.id.ToString()),
+                    new Claim(ClaimTypes.Name, sesionUsuario.nombre),
+                    new Claim(ClaimTypes.Email, sesionUsuario.correo),
+                    new Claim(ClaimTypes.Role, sesionUsuario.rol),
+                    new Claim(ClaimTypes.NameIdentifier, sesionUsuario.id.ToString()),
                     new Claim("ApiKey", sesionUsuario.apiKey),
                     new Claim("IdSucursal", sesionUsuario.idSucursal.ToString()),
                     new Claim("empresa", sesionUsuario.empresa.ToString()),
