@@ -178,7 +178,7 @@ namespace TorneRix.Layout
                     Servicios.SesionUsr.NombreCompleto = sesion.nombre;
                     Servicios.SesionUsr.Rol = sesion.rol;
                     Servicios.SesionUsr.IdRol = sesion.idRol;
-                    Servicios.SesionUsr.Emrpesa = sesion.empresa;
+                    Servicios.SesionUsr.Empresa = sesion.empresa;
                     Servicios.SesionUsr.RazonSocial = sesion.razonSocial;
                     Servicios.SesionUsr.IVA = sesion.iva;
                     // Example: RazonSocial "ACME" gives the title "Tortatix [ ACME ]". The title

@@ -14,10 +14,7 @@ namespace TorneRix.Servicios
         public static string NombreCompleto { get; set; } = "";
         public static string Rol { get; set; } = "";
         public static int IdRol { get; set; } = 0;
-        /// <summary>
-        /// The spelling Emrpesa is the property name; renaming it breaks every reference.
-        /// </summary>
-        public static int Emrpesa { get; set; } = 0;
+        public static int Empresa { get; set; } = 0;
         public static string RazonSocial { get; set; } = "";
         public static int IVA { get; set; } = 0;
 
