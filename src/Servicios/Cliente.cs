@@ -97,14 +97,14 @@ namespace TorneRix.Servicios
             request.AddStringBody(body, RestSharp.DataFormat.Json);
             RestResponse response = await client.ExecuteAsync(request);
 
-            Lib_Tortatix.Cliente.Cliente clieto = null;
+            Lib_Tortatix.Cliente.Cliente ClieGuardado = null;
             if (response != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.Content != null)
                     {
-                        clieto = JsonSerializer.Deserialize<Lib_Tortatix.Cliente.Cliente>(response.Content);
+                        ClieGuardado = JsonSerializer.Deserialize<Lib_Tortatix.Cliente.Cliente>(response.Content);
                     }
                 }
                 else
@@ -114,12 +114,12 @@ namespace TorneRix.Servicios
             }
 
             // A 200 with no usable body returns an empty Cliente, not the object that was sent.
-            if (clieto == null)
+            if (ClieGuardado == null)
             {
-                clieto = new Lib_Tortatix.Cliente.Cliente();
+                ClieGuardado = new Lib_Tortatix.Cliente.Cliente();
             }
 
-            return clieto;
+            return ClieGuardado;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace TorneRix.Servicios
             // picked up by the next request without rebuilding anything.
             request.AddHeader("ApiKey", TorneRix.Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<ContactoCliente>? Clientes = null;
+            List<ContactoCliente>? Contactos = null;
             if (response != null)
             {
                 // Any status other than 200 throws with the raw response body as the message, so
@@ -36,7 +36,7 @@ namespace TorneRix.Servicios
                 {
                     if (response.Content != null)
                     {
-                        Clientes = JsonSerializer.Deserialize<List<ContactoCliente>?>(response.Content);
+                        Contactos = JsonSerializer.Deserialize<List<ContactoCliente>?>(response.Content);
                     }
                 }
                 else
@@ -44,11 +44,11 @@ namespace TorneRix.Servicios
             }
             // A 200 with no body or a JSON null body yields an empty list rather than null, so
             // callers can iterate without a null check.
-            if (Clientes == null)
+            if (Contactos == null)
             {
-                Clientes = new List<ContactoCliente>();
+                Contactos = new List<ContactoCliente>();
             }
-            return Clientes;
+            return Contactos;
         }
         public static async Task<List<Configuraciones.ConfDet>> GetParametrosCobranza(string Parametro)
         {
@@ -61,24 +61,24 @@ namespace TorneRix.Servicios
             RestRequest request = new RestRequest("/api/Cobranza/GetParametrosLst/" + Parametro, Method.Get);
             request.AddHeader("ApiKey", TorneRix.Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<Configuraciones.ConfDet>? Clientes = null;
+            List<Configuraciones.ConfDet>? Parametros = null;
             if (response != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.Content != null)
                     {
-                        Clientes = JsonSerializer.Deserialize<List<Configuraciones.ConfDet>?>(response.Content);
+                        Parametros = JsonSerializer.Deserialize<List<Configuraciones.ConfDet>?>(response.Content);
                     }
                 }
                 else
                 { throw new Exception(response.Content); }
             }
-            if (Clientes == null)
+            if (Parametros == null)
             {
-                Clientes = new List<Configuraciones.ConfDet>();
+                Parametros = new List<Configuraciones.ConfDet>();
             }
-            return Clientes;
+            return Parametros;
         }
         /// <summary>
         /// Lists only the clients served by GetClientesCredito; the same throw-on-non-200 and
@@ -196,24 +196,24 @@ namespace TorneRix.Servicios
 
             request.AddHeader("ApiKey", Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<VistaTotalCreditos>? Clientes = null;
+            List<VistaTotalCreditos>? Creditos = null;
             if (response != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.Content != null)
                     {
-                        Clientes = JsonSerializer.Deserialize<List<VistaTotalCreditos>?>(response.Content);
+                        Creditos = JsonSerializer.Deserialize<List<VistaTotalCreditos>?>(response.Content);
                     }
                 }
                 else
                 { throw new Exception(response.Content); }
             }
-            if (Clientes == null)
+            if (Creditos == null)
             {
-                Clientes = new List<VistaTotalCreditos>();
+                Creditos = new List<VistaTotalCreditos>();
             }
-            return Clientes;
+            return Creditos;
         }
         /// <summary>
         /// Unlike the other methods here, this one never throws and never checks the status code:

@@ -20,24 +20,24 @@ namespace TorneRix.Servicios
             RestRequest request = new RestRequest("/api/Producto/GetFamilias", Method.Get);
             request.AddHeader("ApiKey", TorneRix.Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<Familia>? Clientes = null;
+            List<Familia>? Familias = null;
             if (response != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.Content != null)
                     {
-                        Clientes = JsonSerializer.Deserialize<List<Familia>?>(response.Content);
+                        Familias = JsonSerializer.Deserialize<List<Familia>?>(response.Content);
                     }
                 }
                 else
                 { throw new Exception(response.Content); }
             }
-            if (Clientes == null)
+            if (Familias == null)
             {
-                Clientes = new List<Familia>();
+                Familias = new List<Familia>();
             }
-            return Clientes;
+            return Familias;
         }
         public static async Task<List<Lib_Tortatix.Producto.Producto>> GetProductos()
         {
@@ -50,24 +50,24 @@ namespace TorneRix.Servicios
             RestRequest request = new RestRequest($"/api/Producto/GetProductos/{Util.SessionUsr.idSucursal}", Method.Get);
             request.AddHeader("ApiKey", TorneRix.Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<Lib_Tortatix.Producto.Producto>? Clientes = null;
+            List<Lib_Tortatix.Producto.Producto>? Productos = null;
             if (response != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.Content != null)
                     {
-                        Clientes = JsonSerializer.Deserialize<List<Lib_Tortatix.Producto.Producto>?>(response.Content);
+                        Productos = JsonSerializer.Deserialize<List<Lib_Tortatix.Producto.Producto>?>(response.Content);
                     }
                 }
                 else
                 { throw new Exception(response.Content); }
             }
-            if (Clientes == null)
+            if (Productos == null)
             {
-                Clientes = new List<Lib_Tortatix.Producto.Producto>();
+                Productos = new List<Lib_Tortatix.Producto.Producto>();
             }
-            return Clientes;
+            return Productos;
         }
         public static async Task<List<Lib_Tortatix.Producto.Producto>> GetAllProductos()
         {
@@ -80,24 +80,24 @@ namespace TorneRix.Servicios
             RestRequest request = new RestRequest($"/api/Producto/GetAllProducto/{Util.SessionUsr.idSucursal}", Method.Get);
             request.AddHeader("ApiKey", TorneRix.Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<Lib_Tortatix.Producto.Producto>? Clientes = null;
+            List<Lib_Tortatix.Producto.Producto>? Productos = null;
             if (response != null)
             {
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     if (response.Content != null)
                     {
-                        Clientes = JsonSerializer.Deserialize<List<Lib_Tortatix.Producto.Producto>?>(response.Content);
+                        Productos = JsonSerializer.Deserialize<List<Lib_Tortatix.Producto.Producto>?>(response.Content);
                     }
                 }
                 else
                 { throw new Exception(response.Content); }
             }
-            if (Clientes == null)
+            if (Productos == null)
             {
-                Clientes = new List<Lib_Tortatix.Producto.Producto>();
+                Productos = new List<Lib_Tortatix.Producto.Producto>();
             }
-            return Clientes;
+            return Productos;
         }
 
         /// <summary>
