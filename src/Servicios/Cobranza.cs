@@ -221,7 +221,7 @@ namespace TorneRix.Servicios
         /// </summary>
         public static async Task<TortatixResponse2> SetCreditoCliente(Lib_Tortatix.Cobranza.Deudas Credito)
         {
-            TortatixResponse2 R = null;
+            TortatixResponse2 result = null;
             try
             {
                 var client = new RestClient(Util.UrlAPI, configureRestClient: (s) =>
@@ -239,28 +239,28 @@ namespace TorneRix.Servicios
                 // throws and is handled by the catch below.
                 if (response.Content != null)
                 {
-                    R = JsonSerializer.Deserialize<TortatixResponse2?>(response.Content);
+                    result = JsonSerializer.Deserialize<TortatixResponse2?>(response.Content);
                 }
             }
             catch (Exception ex)
             {
-                if (R == null)
+                if (result == null)
                 {
-                    R = new TortatixResponse2();
+                    result = new TortatixResponse2();
                 }
                 // Any exception, whether from the network or from parsing, is reported as NotFound
                 // with the exception message, so callers must read statusCode and msg instead of
                 // catching.
-                R.statusCode = HttpStatusCode.NotFound;
-                R.msg = ex.Message;
+                result.statusCode = HttpStatusCode.NotFound;
+                result.msg = ex.Message;
             }
             // Reached when the body was null or the JSON was the literal null; the caller then
             // gets a default TortatixResponse2.
-            if (R == null)
+            if (result == null)
             {
-                R = new TortatixResponse2();
+                result = new TortatixResponse2();
             }
-            return R;
+            return result;
         }
     }
 }

@@ -59,12 +59,12 @@ namespace TorneRix.Servicios
 
                 // Parsed without checking the status code, so an error reply that does not parse
                 // as TortatixResponse2 throws JsonException and is rethrown below.
-                TortatixResponse2? J = JsonSerializer.Deserialize<TortatixResponse2?>(response.Content);
-                if (J == null)
+                TortatixResponse2? result = JsonSerializer.Deserialize<TortatixResponse2?>(response.Content);
+                if (result == null)
                 {
-                    J = new TortatixResponse2();
+                    result = new TortatixResponse2();
                 }
-                return J;
+                return result;
             }
             catch (Exception ex)
             {
@@ -92,12 +92,12 @@ namespace TorneRix.Servicios
                 Console.WriteLine(response.Content);
 
 
-                TortatixResponse2? J = JsonSerializer.Deserialize<TortatixResponse2?>(response.Content);
-                if (J == null)
+                TortatixResponse2? result = JsonSerializer.Deserialize<TortatixResponse2?>(response.Content);
+                if (result == null)
                 {
-                    J = new TortatixResponse2();
+                    result = new TortatixResponse2();
                 }
-                return J;
+                return result;
             }
             catch (Exception ex)
             {
@@ -125,12 +125,12 @@ namespace TorneRix.Servicios
 
                 RestResponse response = await client.ExecuteAsync(request);
                 Console.WriteLine(response.Content);
-                ResponseListaDte? J = JsonSerializer.Deserialize<ResponseListaDte?>(response.Content);
-                if (J == null)
+                ResponseListaDte? result = JsonSerializer.Deserialize<ResponseListaDte?>(response.Content);
+                if (result == null)
                 {
-                    J = new ResponseListaDte();
+                    result = new ResponseListaDte();
                 }
-                return J;
+                return result;
             }
             catch (Exception ex)
             {

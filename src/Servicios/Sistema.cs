@@ -20,12 +20,12 @@ namespace TorneRix.Servicios
             RestRequest request = new RestRequest("/api/Sistema/GetParametrosLst/" + Parametro, Method.Get);
             request.AddHeader("ApiKey", TorneRix.Servicios.Util.SessionUsr.apiKey);
             RestResponse response = await client.ExecuteAsync(request);
-            List<ParametrosLstDet>? J = JsonSerializer.Deserialize<List<ParametrosLstDet>?>(response.Content);
-            if (J == null)
+            List<ParametrosLstDet>? Parametros = JsonSerializer.Deserialize<List<ParametrosLstDet>?>(response.Content);
+            if (Parametros == null)
             {
-                J = new List<ParametrosLstDet>();
+                Parametros = new List<ParametrosLstDet>();
             }
-            return J;
+            return Parametros;
         }
     }
 }
