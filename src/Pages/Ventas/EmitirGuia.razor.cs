@@ -104,9 +104,9 @@ namespace TorneRix.Pages.Ventas
                 }
                 ProductosFiltro = Datos;
             }
-            catch (Exception c)
+            catch (Exception e)
             {
-                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Error, Summary = "Error", Detail = c.Message });
+                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Error, Summary = "Error", Detail = e.Message });
             }
         }
         async Task LoadData(LoadDataArgs args)
@@ -144,10 +144,10 @@ namespace TorneRix.Pages.Ventas
                 }
                 RutCliente = Clie.RutConDigito;
             }
-            catch (Exception c)
+            catch (Exception e)
             {
                 Clie = new Cliente();
-                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Error, Summary = "Error", Detail = c.Message });
+                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Error, Summary = "Error", Detail = e.Message });
             }
         }
         private void SeleccionarProducto()
@@ -311,15 +311,15 @@ namespace TorneRix.Pages.Ventas
                 Fact.Documento!.Detalle!.Add(d);
             }
 
-            TortatixResponse2 v = await TorneRix.Servicios.Facturacion.EmitirGuia(Fact);
+            TortatixResponse2 resultado = await TorneRix.Servicios.Facturacion.EmitirGuia(Fact);
 
-            if (v.statusCode != HttpStatusCode.OK)
+            if (resultado.statusCode != HttpStatusCode.OK)
             {
-                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Error, Summary = "Emitir Factura", Detail = v.msg, Duration = 5000 });
+                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Error, Summary = "Emitir Factura", Detail = resultado.msg, Duration = 5000 });
             }
             else
             {
-                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Success, Summary = "Emitir Factura", Detail = v.msg, Duration = 5000 });
+                NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Success, Summary = "Emitir Factura", Detail = resultado.msg, Duration = 5000 });
             }
         }
     }
